@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class VersionUrl
 {
-    public static readonly string version_check_Url = "http://203.0.113.10/checktest.txt";
+    public static string version_check_Url = "http://203.0.113.10/checktest.txt";
     public static readonly string VERSION_CONFIG_FILE_NAME = "vc/index";
     public static string mVersionConfigUrl = "http://203.0.113.10/";
     public static string mUpdateApkUrl = "http://203.0.113.10/publisher_#/checkversion.txt";//正式服的更新apk的http

@@ -1,0 +1,7 @@
+namespace com.think.manager
+{
+	public interface IVersionControl
+	{
+		string loadText(string name);
+	}
+}
