@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -70,6 +71,18 @@ public class Game : IDisposable
 		}
 		output = writer.ToString();
 		return this;
+	}
+
+	// lets the game clock run on for the given seconds
+	public static void Wait(float seconds)
+	{
+		new GameObject("clock").AddComponent<MonoBehaviour>().StartCoroutine(wait(seconds));
+		Player.Run(10000);
+	}
+
+	private static IEnumerator wait(float seconds)
+	{
+		yield return new WaitForSeconds(seconds);
 	}
 
 	private void serve()

@@ -41,6 +41,7 @@ namespace com.think.manager.activite_Server
 				SkipHintItem sh = sLis[0];
 				if (sh.Response.Time > 0) {
 					sh.Response.Time -=(int)(Utils.getCurrentTime() - sh.ActiviteTime);
+					sh.ActiviteTime += (int)(Utils.getCurrentTime() - sh.ActiviteTime);
 					if (sh.Response.Time > 0) {
 						return sh;
 					}else{
@@ -99,6 +100,7 @@ namespace com.think.manager.activite_Server
 					for(int i = 0;i<sLis.Count;i++){
 						if(response.Id == sLis[i].Response.Id){
 							sLis[i].Response = response;
+							sLis[i].ActiviteTime = Utils.getCurrentTime();
 							foreach (IActiviteUpdater it in updaters) {
 								it.UpdateActiviteUpdate(sLis[i], ActiviteType.Add);
 							}
@@ -109,6 +111,7 @@ namespace com.think.manager.activite_Server
 					int add_roider = -1;
 					SkipHintItem shItem = new SkipHintItem();
 					shItem.Response = response;
+					shItem.ActiviteTime = Utils.getCurrentTime();
 					for(int i = 0;i<sLis.Count;i++){
 						if(response.Level > sLis[i].Response.Level){
 							add_roider = i;
