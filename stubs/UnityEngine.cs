@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -19,15 +20,111 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 		}
+
+		// a prefab from Resources.Load becomes a live object with components of the same classes
+		public static Object Instantiate(Object original)
+		{
+			GameObject prefab = (GameObject)original;
+			GameObject go = new GameObject(prefab.name);
+			go.layer = prefab.layer;
+			foreach (Component component in prefab.components)
+			{
+				if (!(component is Transform))
+				{
+					go.AddComponent(component.GetType());
+				}
+			}
+			return go;
+		}
+
+		// at once: OnDisable and OnDestroy of each component, then the children
+		public static void Destroy(Object target)
+		{
+			GameObject go = target as GameObject;
+			if (go == null || go.destroyed)
+			{
+				return;
+			}
+			go.destroyed = true;
+			Player.objects.Remove(go);
+			foreach (Component component in go.components)
+			{
+				component.destroyed = true;
+				Player.Message(component, "OnDisable");
+				Player.Message(component, "OnDestroy");
+			}
+			foreach (Transform child in go.transform.children.ToArray())
+			{
+				Destroy(child.gameObject);
+			}
+			go.transform.parent = null;
+		}
+
+		public static T[] FindObjectsOfType<T>()
+		{
+			return Player.objects.SelectMany(go => go.components.OfType<T>()).ToArray();
+		}
+
+		public static implicit operator bool(Object exists)
+		{
+			return !ReferenceEquals(exists, null) && !exists.destroyed;
+		}
 	}
 
 	public class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
+		private readonly bool asset;
+		public readonly Transform transform;
+		public int layer;
+		public bool activeSelf { get; private set; }
 
-		public GameObject(string name)
+		public GameObject(string name) : this(name, false)
+		{
+		}
+
+		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
+			this.asset = asset;
+			activeSelf = true;
+			transform = new Transform { gameObject = this };
+			components.Add(transform);
+			if (!asset)
+			{
+				Player.objects.Add(this);
+			}
+		}
+
+		public GameObject gameObject
+		{
+			get { return this; }
+		}
+
+		public void SetActive(bool value)
+		{
+			activeSelf = value;
+		}
+
+		public T GetComponent<T>()
+		{
+			return components.OfType<T>().FirstOrDefault();
+		}
+
+		public Component GetComponent(Type type)
+		{
+			return components.FirstOrDefault(type.IsInstanceOfType);
+		}
+
+		// on this object and all below it
+		public T[] GetComponentsInChildren<T>()
+		{
+			List<T> found = new List<T>(components.OfType<T>());
+			foreach (Transform child in transform.children)
+			{
+				found.AddRange(child.gameObject.GetComponentsInChildren<T>());
+			}
+			return found.ToArray();
 		}
 
 		public T AddComponent<T>() where T : Component
@@ -41,6 +138,10 @@ namespace UnityEngine
 			component.gameObject = this;
 			component.name = name;
 			components.Add(component);
+			if (asset)
+			{
+				return component;
+			}
 			Player.Message(component, "Awake");
 			Player.Message(component, "OnEnable");
 			if (component is MonoBehaviour)
@@ -51,11 +152,11 @@ namespace UnityEngine
 		}
 
 		// as the engine's: reaches public and private methods of every component
-		public void SendMessage(string methodName)
+		public void SendMessage(string methodName, params object[] args)
 		{
 			foreach (Component component in components.ToArray())
 			{
-				Player.Message(component, methodName);
+				Player.Message(component, methodName, args);
 			}
 		}
 	}
@@ -63,6 +164,72 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		public GameObject gameObject;
+
+		public Transform transform
+		{
+			get { return gameObject.transform; }
+		}
+	}
+
+	public class Transform : Component
+	{
+		internal readonly List<Transform> children = new List<Transform>();
+		private Transform mParent;
+		public Vector3 localPosition;
+		public Vector3 localScale = new Vector3(1, 1, 1);
+
+		public Transform parent
+		{
+			get { return mParent; }
+			set
+			{
+				if (mParent != null)
+				{
+					mParent.children.Remove(this);
+				}
+				mParent = value;
+				if (value != null)
+				{
+					value.children.Add(this);
+				}
+			}
+		}
+	}
+
+	public struct Vector3
+	{
+		public static readonly Vector3 zero = new Vector3(0, 0, 0);
+		public float x, y, z;
+
+		public Vector3(float x, float y, float z)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+		}
+	}
+
+	public struct LayerMask
+	{
+		public int value;
+	}
+
+	public class Camera : Component
+	{
+		public float orthographicSize = 5;
+		public int cullingMask = -1;
+	}
+
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1280;
+		public static int height { get; private set; } = 720;
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+		}
 	}
 
 	public class MonoBehaviour : Component
@@ -70,6 +237,17 @@ namespace UnityEngine
 		public void StartCoroutine(IEnumerator routine)
 		{
 			Player.StartCoroutine(this, routine);
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			StartCoroutine(invoke(methodName, time));
+		}
+
+		private IEnumerator invoke(string methodName, float time)
+		{
+			yield return new WaitForSeconds(time);
+			Player.Message(this, methodName);
 		}
 	}
 
@@ -83,6 +261,7 @@ namespace UnityEngine
 		}
 
 		private const float FRAME_TIME = 0.02f;
+		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> starting = new List<MonoBehaviour>();
 		private static readonly List<Routine> routines = new List<Routine>();
 
@@ -133,22 +312,24 @@ namespace UnityEngine
 		}
 
 		// calls the named method, public or private, declared on the target's class or a base class
-		internal static void Message(object target, string methodName)
+		internal static void Message(object target, string methodName, params object[] args)
 		{
 			for (Type type = target.GetType(); type != null; type = type.BaseType)
 			{
-				MethodInfo method = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (method != null)
+				foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					try
+					if (method.Name == methodName && method.GetParameters().Length == args.Length)
 					{
-						method.Invoke(target, null);
+						try
+						{
+							method.Invoke(target, args);
+						}
+						catch (TargetInvocationException e)
+						{
+							ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+						}
+						return;
 					}
-					catch (TargetInvocationException e)
-					{
-						ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-					}
-					return;
 				}
 			}
 		}
@@ -224,7 +405,8 @@ namespace UnityEngine
 		public string text;
 	}
 
-	// assets from the Resources folder copied beside the program
+	// assets from the Resources folder copied beside the program: a .prefab file names a component class a line
+	// (lines starting with # are comments) and loads as a GameObject; any other file loads as a TextAsset
 	public static class Resources
 	{
 		public static Object Load(string path)
@@ -234,6 +416,18 @@ namespace UnityEngine
 			if (files.Length == 0)
 			{
 				return null;
+			}
+			if (files[0].EndsWith(".prefab"))
+			{
+				GameObject prefab = new GameObject(Path.GetFileName(path), true);
+				foreach (string line in File.ReadAllLines(files[0]))
+				{
+					if (line.Trim() != "" && !line.StartsWith("#"))
+					{
+						prefab.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(assembly => assembly.GetType(line.Trim())).First(type => type != null));
+					}
+				}
+				return prefab;
 			}
 			return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(files[0]) };
 		}

@@ -12,7 +12,7 @@ using com.think.data.cache.cd;
 
 public abstract class SceneViewer : MonoBehaviour
 {
-	public static readonly string EndTipFunctionName = "OnEndTip";
+	public static readonly string EndTipFunctionName = "EndTip";
 
 	public SceneManager SceneManager { get; set; }
 	private int sceneId;

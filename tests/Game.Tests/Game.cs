@@ -117,6 +117,13 @@ public class Game : IDisposable
 
 	public void Dispose()
 	{
+		foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>())
+		{
+			if (root.parent == null)
+			{
+				UnityEngine.Object.Destroy(root.gameObject);
+			}
+		}
 		listener.Close();
 	}
 }

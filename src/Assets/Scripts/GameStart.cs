@@ -9,6 +9,8 @@ public class GameStart : MonoBehaviour, VersionController.UINotify
 		SceneManager sceneManager = go.AddComponent<SceneManager>();
 		VersionController versionController = go.AddComponent<VersionController>();
 		sceneManager.versionController = versionController;
+		sceneManager.cachedComponentParent = new GameObject("CachedComponents").transform;
+		sceneManager.cachedComponentParent.parent = go.transform;
 		versionController.Notify = this;
 		versionController.startCheckVersion();
 	}

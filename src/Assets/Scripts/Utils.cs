@@ -14,4 +14,20 @@ public static class Utils
 	{
 		return DateTimeOffset.FromUnixTimeMilliseconds(time).LocalDateTime.ToString("yyyy-MM-dd HH:mm:ss");
 	}
+
+	public static void SetActive(GameObject go, bool state)
+	{
+		go.SetActive(state);
+	}
+
+	//在parent下实例化prefab
+	public static GameObject getInst(GameObject parent, UnityEngine.Object prefab)
+	{
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		go.layer = parent.layer;
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localScale = new Vector3(1, 1, 1);
+		return go;
+	}
 }
