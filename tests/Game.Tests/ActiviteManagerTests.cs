@@ -8,7 +8,7 @@ public class ActiviteManagerTests : IActiviteUpdater
 	private readonly List<string> told = new List<string>();
 	private readonly ActiviteManager manager = ActiviteManager.instance;
 
-	public void UpdateActiviteUpdate(SkipHintItem item, ActiviteType type)
+	void IActiviteUpdater.UpdateActiviteUpdate(SkipHintItem item, ActiviteType type)
 	{
 		told.Add(type + " " + item.Response.Id);
 	}
