@@ -102,11 +102,19 @@ public class ChatManagerTests
 	}
 
 	[Fact]
-	public void Saving_all_logs_writes_every_friends_chats()
+	public void Saving_all_logs_writes_every_friends_chats_once_with_the_old_ones()
 	{
-		manager.Response = chat(ChatChanel.CHAT_FRIEND, 103, 1, "hello");
+		for (int i = 0; i < 25; i++)
+		{
+			manager.Response = chat(ChatChanel.CHAT_FRIEND, 103, 1, "m" + i);
+		}
+		manager.RemoveFriendChat(103);
 
 		manager.AllFriendChatLogSave();
-		Assert.Contains("hello", File.ReadAllText(Application.persistentDataPath + "/ChatLogs/ChatLog-103.txt"));
+		manager.AllFriendChatLogSave();
+		JsonData log = JsonMapper.ToObject(File.ReadAllText(Application.persistentDataPath + "/ChatLogs/ChatLog-103.txt"));
+		Assert.Equal(25, log.Count);
+		Assert.Equal("m0", log[0]["chatCont"].ToString());
+		Assert.Equal("m24", log[24]["chatCont"].ToString());
 	}
 }

@@ -10,6 +10,7 @@ public class VersionControllerTests
 {
 	private const string SHOP = "{\"name\":\"ShopMenuConfig\",\"type\":\"json\",\"version_current\":\"1.0.0\",\"version_last\":\"1.0.1\",\"path_asset\":\"config/ShopMenuConfig\",\"path_sdcard\":\"ShopMenuConfig.json\",\"path_url\":\"ShopMenuConfig.json\"}";
 	private const string ASSETS = "{\"name\":\"assets\",\"type\":\"gzip\",\"version_current\":\"0\",\"version_last\":\"1\",\"path_asset\":\"\",\"path_sdcard\":\"assets.tar.gz\",\"path_url\":\"assets.tar.gz\"}";
+	private const string NOTICE = "{\"name\":\"Notice\",\"type\":\"text\",\"version_current\":\"0\",\"version_last\":\"1\",\"path_asset\":\"\",\"path_sdcard\":\"Notice.txt\",\"path_url\":\"Notice.txt\"}";
 	private const string NEWER = "{\"version\":\"1.0.1\",\"shopMenuList\":[]}";
 
 	private static byte[] targz(string name, string text)
@@ -29,13 +30,15 @@ public class VersionControllerTests
 		using (Game game = new Game())
 		{
 			game.Serve("checktest.txt", "version=9.9.9")
-				.Serve("resouce/publisher_1/v_i.jso", "[" + SHOP + "," + ASSETS + "]")
+				.Serve("resouce/publisher_1/v_i.jso", "[" + SHOP + "," + ASSETS + "," + NOTICE + "]")
 				.Serve("resouce/ShopMenuConfig.json", NEWER)
 				.Serve("resouce/assets.tar.gz", targz("a.txt", "unpacked")).Start();
 
 			Assert.Equal(NEWER, SceneManager.Instance.versionController.loadText("ShopMenuConfig"));
 			Assert.Equal("unpacked", File.ReadAllText(Path.Combine(Application.persistentDataPath, "assets", "a.txt")));
 			Assert.Contains("\"version_current\":\"1.0.1\"", PlayerPrefs.GetString("version_control", null));
+			Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "Notice.txt")));
+			Assert.Contains("\"version_current\":\"0\"", PlayerPrefs.GetString("version_control", null));
 			Assert.Contains("com.think.game.sdk.VersionController.checkVersion(" + game.url + "publisher_#/checkversion.txt)", AndroidJavaClass.calls);
 			Assert.EndsWith("更新资源中...100%\n版本更新完成\n", game.output);
 		}
@@ -56,7 +59,7 @@ public class VersionControllerTests
 	}
 
 	[Fact]
-	public void Unreachable_server_ends_with_the_error()
+	public void Unreachable_server_shows_the_error_and_the_game_goes_on()
 	{
 		using (Game game = new Game())
 		{
@@ -64,7 +67,7 @@ public class VersionControllerTests
 			game.Start();
 
 			Assert.StartsWith("版本更新错误:", game.output);
-			Assert.DoesNotContain("版本更新完成", game.output);
+			Assert.EndsWith("版本更新完成\n", game.output);
 		}
 	}
 

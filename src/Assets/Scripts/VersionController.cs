@@ -161,6 +161,7 @@ public class VersionController : MonoBehaviour,  com.think.manager.IVersionContr
            
             notifyMessage("版本更新错误:" + downloadConfigWWW.error, 0.25f);
             yield return new WaitForSeconds(waitTime);
+            InGame();
         }
         else
         {
@@ -375,6 +376,10 @@ public class VersionController : MonoBehaviour,  com.think.manager.IVersionContr
                                 {
                                     www = new WWW(item.path_url);
                                     yield return www;
+                                }
+                                if (www.error != null)
+                                {
+                                    continue;
                                 }
 
                                 if (item.type == TYPE_JSON || item.type == TYPE_TEXT)

@@ -140,8 +140,14 @@ namespace com.think.manager.chat
 		{
 				foreach (int key in friendChats.Keys) {
 						List<ChatResponse> cachess = friendChats[key];
+						List<ChatResponse> oldCaches = null;
+						if (oldFriendChats.TryGetValue(key,out oldCaches)) {
+								cachess.InsertRange(0,oldCaches);
+						}
 						InputLi (key,cachess);
+						cachess.Clear();
 				}
+				oldFriendChats.Clear();
 		}
 		
 		//聊天项目操作
