@@ -20,7 +20,7 @@ namespace com.think.manager.activite_Server
 
 		public static readonly ActiviteManager instance = new ActiviteManager();
 		private List<IActiviteUpdater> updaters = new List<IActiviteUpdater>();
-		private List<SkipHintItem> sLis = new List<SkipHintItem>();
+		private List<SkipHintItem> skipHintItems = new List<SkipHintItem>();
 
 		public void regist(IActiviteUpdater _updater,bool getValueNow)
 		{
@@ -29,7 +29,7 @@ namespace com.think.manager.activite_Server
 				updaters.Add(_updater);
 				if (getValueNow)
 				{
-					foreach(SkipHintItem it in sLis){
+					foreach(SkipHintItem it in skipHintItems){
 						_updater.UpdateActiviteUpdate (it, ActiviteType.Add);
 					}
 				}
@@ -37,19 +37,19 @@ namespace com.think.manager.activite_Server
 		}
 
 		public SkipHintItem GetLastSkipHintItem(){
-			if (sLis.Count > 0) {
-				SkipHintItem sh = sLis[0];
+			if (skipHintItems.Count > 0) {
+				SkipHintItem sh = skipHintItems[0];
 				if (sh.Response.Time > 0) {
 					sh.Response.Time -=(int)(Utils.getCurrentTime() - sh.ActiviteTime);
 					sh.ActiviteTime += (int)(Utils.getCurrentTime() - sh.ActiviteTime);
 					if (sh.Response.Time > 0) {
 						return sh;
 					}else{
-						sLis.RemoveAt(0);
+						skipHintItems.RemoveAt(0);
 						return GetLastSkipHintItem ();
 					}
 				}else{
-					return sLis[0];
+					return skipHintItems[0];
 				}
 			}
 			return null;
@@ -64,9 +64,9 @@ namespace com.think.manager.activite_Server
 		}
 
 		public void RemoveSkipHintItem(int id){
-			foreach(SkipHintItem sh in sLis){
+			foreach(SkipHintItem sh in skipHintItems){
 				if(sh.Response.Id == id){
-					sLis.Remove(sh);
+					skipHintItems.Remove(sh);
 					break;
 				}
 			}
@@ -80,48 +80,48 @@ namespace com.think.manager.activite_Server
 
 		public void clear()
 		{
-			sLis.Clear ();
+			skipHintItems.Clear ();
 		}
 
 		public SkipHintResponse Response{
 			set {
 				if(value.Type == 2){
-					foreach(SkipHintItem sh in sLis){
+					foreach(SkipHintItem sh in skipHintItems){
 						if (sh.Response.Id == value.Id) {
 							foreach (IActiviteUpdater it in updaters) {
 								it.UpdateActiviteUpdate(sh, ActiviteType.Del);
 							}
-							sLis.Remove(sh);
+							skipHintItems.Remove(sh);
 							break;
 						}
 					}
 				}else{
 					SkipHintResponse response = value;
-					for(int i = 0;i<sLis.Count;i++){
-						if(response.Id == sLis[i].Response.Id){
-							sLis[i].Response = response;
-							sLis[i].ActiviteTime = Utils.getCurrentTime();
+					for(int i = 0;i<skipHintItems.Count;i++){
+						if(response.Id == skipHintItems[i].Response.Id){
+							skipHintItems[i].Response = response;
+							skipHintItems[i].ActiviteTime = Utils.getCurrentTime();
 							foreach (IActiviteUpdater it in updaters) {
-								it.UpdateActiviteUpdate(sLis[i], ActiviteType.Add);
+								it.UpdateActiviteUpdate(skipHintItems[i], ActiviteType.Add);
 							}
 							return;
 						}
 					}
 
-					int add_roider = -1;
+					int insertIndex = -1;
 					SkipHintItem shItem = new SkipHintItem();
 					shItem.Response = response;
 					shItem.ActiviteTime = Utils.getCurrentTime();
-					for(int i = 0;i<sLis.Count;i++){
-						if(response.Level > sLis[i].Response.Level){
-							add_roider = i;
+					for(int i = 0;i<skipHintItems.Count;i++){
+						if(response.Level > skipHintItems[i].Response.Level){
+							insertIndex = i;
 							break;
 						}
 					}
-					if(add_roider == -1){
-						sLis.Add(shItem);
+					if(insertIndex == -1){
+						skipHintItems.Add(shItem);
 					}else{
-						sLis.Insert(add_roider,shItem);
+						skipHintItems.Insert(insertIndex,shItem);
 					}
 
 					foreach (IActiviteUpdater it in updaters) {
