@@ -65,18 +65,18 @@ namespace com.think.manager.chat
 			{
 				ChatResponse response = value;
 				if (response.ChatType == (byte)ChatChanel.CHAT_FRIEND || response.ChatType == (byte)ChatChanel.SIMPLE_FRIEND) {
-					bool hasFader = false;
+					bool hasFriend = false;
 					int frdId = response.User_id == PlayerManager.instance.Player_UserId ?  response.To_user_id : response.User_id;
 					foreach(int u in items_Friend){
 						if(u == frdId){
-							hasFader = true;
+							hasFriend = true;
 							break;
 						}
 					}
-					if (!hasFader) {
+					if (!hasFriend) {
 						items_Friend.Add(frdId);
 					}
-					AddCaCheChat (response);
+					AddCacheChat (response);
 				} else {
 					if(items_Other.Count > MAX_OTHER_CHAT_NUM){
 						items_Other.RemoveAt(0);
@@ -96,10 +96,10 @@ namespace com.think.manager.chat
 
 		public List<ChatResponse> friendCacheChats (int userId)
 		{
-			List<ChatResponse> cachess = null;
-			if (friendChats.TryGetValue(userId,out cachess)) {
-					if (cachess.Count > 0) {
-							return cachess;
+			List<ChatResponse> caches = null;
+			if (friendChats.TryGetValue(userId,out caches)) {
+					if (caches.Count > 0) {
+							return caches;
 					}
 			}
 			return null;
@@ -114,19 +114,19 @@ namespace com.think.manager.chat
 				if (items_Friend != null) {
 						items_Friend.Remove (userId);
 				}
-				List<ChatResponse> cachess = null;
-				if (friendChats.TryGetValue(userId,out cachess)) {
-						if (cachess.Count > MAX_FRIEND_CHAT_NUM) {
+				List<ChatResponse> caches = null;
+				if (friendChats.TryGetValue(userId,out caches)) {
+						if (caches.Count > MAX_FRIEND_CHAT_NUM) {
 								List<ChatResponse> oldCaches = null;
 								if (!oldFriendChats.TryGetValue(userId,out oldCaches)) {
 										oldCaches = new List<ChatResponse> ();
 								}
-								while(cachess.Count> MAX_FRIEND_CHAT_NUM){
-										oldCaches.Add(cachess[0]);
-										cachess.RemoveAt(0);
+								while(caches.Count> MAX_FRIEND_CHAT_NUM){
+										oldCaches.Add(caches[0]);
+										caches.RemoveAt(0);
 								}
 								if(oldCaches.Count >= MAX_FRIEND_CHAT_NUM){
-										InputLi(userId,oldCaches);
+										ChatLogSave(userId,oldCaches);
 										oldCaches.Clear();
 										oldFriendChats.Remove(userId);
 								}else{
@@ -139,29 +139,29 @@ namespace com.think.manager.chat
 		public void AllFriendChatLogSave ()
 		{
 				foreach (int key in friendChats.Keys) {
-						List<ChatResponse> cachess = friendChats[key];
+						List<ChatResponse> caches = friendChats[key];
 						List<ChatResponse> oldCaches = null;
 						if (oldFriendChats.TryGetValue(key,out oldCaches)) {
-								cachess.InsertRange(0,oldCaches);
+								caches.InsertRange(0,oldCaches);
 						}
-						InputLi (key,cachess);
-						cachess.Clear();
+						ChatLogSave (key,caches);
+						caches.Clear();
 				}
 				oldFriendChats.Clear();
 		}
 		
 		//聊天项目操作
-		private void AddCaCheChat(ChatResponse response){
-			List<ChatResponse> cachess = null;
+		private void AddCacheChat(ChatResponse response){
+			List<ChatResponse> caches = null;
 			int frdId = response.User_id == PlayerManager.instance.Player_UserId ?  response.To_user_id : response.User_id;
 
-			if (friendChats.TryGetValue (frdId, out cachess)) {
-				cachess.Add (response);
-				friendChats[frdId] = cachess;
+			if (friendChats.TryGetValue (frdId, out caches)) {
+				caches.Add (response);
+				friendChats[frdId] = caches;
 			} else{
-				cachess = new List<ChatResponse> ();
-				cachess.Add (response);
-				friendChats.Add(frdId,cachess);
+				caches = new List<ChatResponse> ();
+				caches.Add (response);
+				friendChats.Add(frdId,caches);
 			}
 		}
 
@@ -203,9 +203,9 @@ namespace com.think.manager.chat
 					||(chatType==(byte)ChatChanel.CHAT_ROOM&&response.ChatType == (byte)ChatChanel.CHAT_SYS);
 		}
 
-		private static readonly string TAG_CONTTEXT = "chatCont";
+		private static readonly string TAG_CONTENT = "chatCont";
 		private static readonly string TAG_TIME = "chatTime";
-		private void InputLi(int userID,List<ChatResponse> chatList){
+		private void ChatLogSave(int userID,List<ChatResponse> chatList){
 			//判断是否存在日志
 			string logTextPath = Application.persistentDataPath+"/ChatLogs";
 			DirectoryInfo direction = new DirectoryInfo (logTextPath); 
@@ -242,7 +242,7 @@ namespace com.think.manager.chat
 		{
 			try
 			{
-				string chatCont = jd[TAG_CONTTEXT].ToString();
+				string chatCont = jd[TAG_CONTENT].ToString();
 				string chatTime = jd[TAG_TIME].ToString();
 				return new ChatLog { chatCont = chatCont,
 					chatTime = chatTime
