@@ -28,7 +28,7 @@ public class VersionController : MonoBehaviour,  com.think.manager.IVersionContr
     private static readonly string TAG_PATH_URL = "path_url";
 
     private readonly string PREFS_KEY = "version_control";
-    private readonly string OLD_PREFEF_KEY = "firstInstallFlagV197";
+    private readonly string OLD_PREFS_KEY = "firstInstallFlagV197";
     private readonly string IS_FIRST_INSTALL = "firstInstallFlagV198";
     private static readonly string TYPE_JSON = "json";
     private static readonly string TYPE_TEXT = "text";
@@ -141,7 +141,7 @@ public class VersionController : MonoBehaviour,  com.think.manager.IVersionContr
     //启动版本更新
     public void startCheckVersion()
     {
-        StartCoroutine(CheckVersioTest());
+        StartCoroutine(CheckVersionTest());
     }
 
     //入口
@@ -152,7 +152,7 @@ public class VersionController : MonoBehaviour,  com.think.manager.IVersionContr
         StartCoroutine(checkVersion());
     }
 
-    private IEnumerator CheckVersioTest()
+    private IEnumerator CheckVersionTest()
     {
         WWW downloadConfigWWW = new WWW(VersionUrl.version_check_Url);
         yield return downloadConfigWWW;
@@ -281,7 +281,7 @@ public class VersionController : MonoBehaviour,  com.think.manager.IVersionContr
 
         notifyMessage("检测本地资源版本...20%", 0.2f);
         yield return new WaitForSeconds(waitTime);
-        PlayerPrefs.DeleteKey(OLD_PREFEF_KEY);
+        PlayerPrefs.DeleteKey(OLD_PREFS_KEY);
 
         string text = PlayerPrefs.GetString(PREFS_KEY, null);
         if (!string.IsNullOrEmpty(text))
