@@ -366,8 +366,7 @@ public class VersionController : MonoBehaviour,  com.think.manager.IVersionContr
                             {
                                 updateIndex++;
                                 int p = 25 + 65 * updateIndex / updateCount;
-                                float pp = p / 100f;
-                                notifyMessage("更新资源中..." + p + "%", pp);
+                                notifyMessage("更新资源中..." + p + "%", p / 100f);
                                 yield return new WaitForSeconds(waitTime);
 
                                 WWW www = new WWW(VersionUrl.mVersionConfigUrl + VersionUrl.configV + item.path_url);
@@ -570,8 +569,7 @@ public class VersionController : MonoBehaviour,  com.think.manager.IVersionContr
     private string deserialize(List<VersionItem> items)
     {
         try {
-            string json = JsonMapper.ToJson(items);
-            return json;
+            return JsonMapper.ToJson(items);
         }catch(Exception ex) {
             Logger.Log(ex.Message);
         }

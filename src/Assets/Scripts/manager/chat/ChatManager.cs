@@ -258,8 +258,7 @@ namespace com.think.manager.chat
 		private string deserialize(List<ChatLog> items)
 		{
 			try {
-				string json = JsonMapper.ToJson(items);
-				return json;
+				return JsonMapper.ToJson(items);
 			}catch(Exception ex) {
 				Logger.Log(ex.Message);
 			}
