@@ -69,10 +69,10 @@ public abstract class SceneViewer : MonoBehaviour
 			}
 			int nativeWidth = Screen.width;
 			int nativeHeight = Screen.height;
-			float nativeRatio = (float)nativeWidth / (float)nativeHeight;
+			float nativeRatio = (float)nativeWidth / nativeHeight;
 			float designWideRatio = 1280.0f / designHeight;
 			float designHighRatio = (float)nativeHeight / nativeWidth;
-			float designRatio = (float)designHeight / 1280.0f;	
+			float designRatio = designHeight / 1280.0f;	
 			float wideRatio = designWideRatio / nativeRatio;
 			float highRatio = designRatio / designHighRatio;
 
@@ -528,11 +528,11 @@ public abstract class SceneViewer : MonoBehaviour
 		AddViewTips (gameObject);
 	}
 	
-	protected void AddViewTips(GameObject mParnt)
+	protected void AddViewTips(GameObject mParent)
 	{		
 		if(__listHit != null && __listHit.Count > 0)
 		{
-			AddViewTip(Param.OTHER_Tip2,mParnt, __listHit[0]);
+			AddViewTip(Param.OTHER_Tip2,mParent, __listHit[0]);
 			__listHit.RemoveAt(0);			
 			Invoke ("AddViewHitTips",0.5f);
 		}	
@@ -542,18 +542,18 @@ public abstract class SceneViewer : MonoBehaviour
 		}
 	}
 	
-	protected virtual void AddViewTip(int prefabsId,GameObject mParnt,UIHintResponse response)
+	protected virtual void AddViewTip(int prefabsId,GameObject mParent,UIHintResponse response)
 	{
-		AddViewTip2(prefabsId, mParnt, response.WarningContent);
+		AddViewTip2(prefabsId, mParent, response.WarningContent);
 	}
 	
-	public void AddViewTip2(int prefabsId,GameObject mParnt,string msg)
+	public void AddViewTip2(int prefabsId,GameObject mParent,string msg)
 	{
 		mPrfabsBoxTips = PrefabComponentManager.instance.GetPrefabComponent(prefabsId);
 		
 		if(mPrfabsBoxTips != null)
 		{			
-			GameObject mTipBox = Utils.getInst (mParnt, mPrfabsBoxTips);			
+			GameObject mTipBox = Utils.getInst (mParent, mPrfabsBoxTips);			
 			Utils.SetActive (mTipBox, true);
 			MoveUpAlphaTip mTip = mTipBox.GetComponent<MoveUpAlphaTip> ();
 			if(mTip != null)
